@@ -14,7 +14,19 @@ public abstract class Play
         Scenes.Begin();
     }
 
+    /// <summary>Seeds that give the host, client 0, the dungeon master's or the hero's role.</summary>
+    protected const int HostIsDungeonMaster = 1, HostIsHero = 2;
+
     protected static void Run(string lines) => Commands.Run(new StringReader(lines));
+
+    protected static void ToMainMenu() => Run("key Space\nkey Space\nkey Space\nframes 1");
+
+    /// <summary>Hosts from the menu; a second player joins and the game starts.</summary>
+    protected static void StartGame(int seed)
+    {
+        ToMainMenu();
+        Run($"call Scene Manager SceneManage.MultiPlayer\nframes 1\ncall Scene Manager SceneManage.Host\nframes 1\nseed {seed}\nconnect\nframes 2");
+    }
 
     protected static GameObject Find(string path) => Commands.Find(path);
 
