@@ -1,0 +1,109 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+public class DungeonMasterTests : Play
+{
+    static readonly int[] Exits = { 10, 4, 1 };
+
+    static Transform Deck => Find("Canvas/Deck Controller").transform;
+    static string Text(Transform t, string child) => t.Find(child).GetComponent<TMPro.TextMeshProUGUI>().text;
+    static MasterGameManager Manager => Find("MasterGameManager").GetComponent<MasterGameManager>();
+
+    /// <summary>Clicks the first card, drags each of its effects onto a cell of its own and toggles the entrances it asks for.</summary>
+    static (string layout, string[] icons, int exits) OpenFirstCard(bool latchAll = true)
+    {
+        Transform card = Deck.GetChild(0);
+        string layout = card.Find("Layouts").GetChild(0).name;
+        string[] icons = card.Find("Effects").Cast<Transform>().Select(t => t.name).ToArray();
+        int exits = int.Parse(Text(card, "entrance count"));
+        Run("call Canvas/Deck Controller/#0 Card.PointerClick\nframes 91");
+        for (int i = 0; i < icons.Length - (latchAll ? 0 : 1); i++)
+            Run($"mouse {960 + 100 * i} 640\ncall Canvas/{icons[i]} EffectUI.OnDrag\nframes 1\ncall Canvas/{icons[i]} EffectUI.OnRelease");
+        foreach (int exit in Exits.Take(exits)) Run($"call Canvas/{layout}/Entrance/#{exit} Entrance.OnClick");
+        return (layout, icons, exits);
+    }
+
+    static void CreateRoomAt(float x, float y)
+    {
+        OpenFirstCard();
+        Run($"call RoomBuilder RoomBuilderController.CreateRoom\nmouse {960 + 108 * x} {540 + 108 * y}\nframes 2");
+    }
+
+    static GameObject NewRoom => GameObject.Find("0 Room(Clone)") ?? GameObject.Find("1 Room(Clone)");
+
+    [Fact]
+    public void TheDungeonMasterGetsAFannedHandThatGrowsOnHoverAndHidesAfterLeaving()
+    {
+        StartGame(HostIsDungeonMaster);
+        Run("frames 2");
+        Assert.Equal(5, Deck.childCount);
+        for (int i = 0; i < 5; i++)
+        {
+            Transform card = Deck.GetChild(i);
+            Assert.Equal(-260 + 130 * i, card.localPosition.x, 2);
+            Assert.Equal(Mathf.Sin(Mathf.PI / 4 * i) * 50, card.localPosition.y, 2);
+            Assert.Equal((360 + 7.5f - 3.75f * i) % 360, card.eulerAngles.z, 2);
+            Assert.Equal(1, card.Find("Layouts").childCount);
+            Assert.Contains(Text(card, "entrance count"), new[] { "2", "3" });
+            Assert.Equal("3", Text(card, "Decay"));
+        }
+        Run("call Canvas/Deck Controller/#2 Card.PointerEnter\nframes 60");
+        Assert.True(Deck.GetChild(2).localScale.x > 1.4f);
+        Assert.True(Deck.GetChild(1).localPosition.x < -130 - 150);
+        Assert.True(Deck.GetChild(3).localPosition.x > 130 + 150);
+        Run("call Canvas/Deck Controller/#2 Card.PointerExit\nframes 58");
+        Assert.Equal(-400, Deck.localPosition.y, 1);
+        Run("frames 62");
+        Assert.Equal(-700, Deck.localPosition.y, 1);
+    }
+
+    [Fact]
+    public void TheHeroGetsNoCards()
+    {
+        StartGame(HostIsHero);
+        Run("frames 2");
+        Assert.Equal(0, Deck.childCount);
+    }
+
+    [Fact]
+    public void ACardOpensTheBuilderAndMakesARoomOnlyWithEveryEffectLatchedAndTheRightEntrances()
+    {
+        StartGame(HostIsDungeonMaster);
+        Run("frames 2");
+        var (layout, icons, exits) = OpenFirstCard(latchAll: false);
+        Assert.True(Find("RoomBuilder/background").activeSelf);
+        Transform shown = Find("Canvas/" + layout).transform;
+        Assert.Equal(new Vector3(960, 640, 0), shown.position);
+        Assert.Equal(4, shown.localScale.x, 3);
+        Assert.Equal(1760, Find("Canvas/" + icons[^1]).transform.position.x, 1);
+        Assert.Equal(960, Find("Canvas/" + icons[0]).transform.position.x, 1);
+        Assert.Equal(4, Find("Canvas/" + icons[0]).GetComponent<EffectUI>().GetEffectPosition());
+        Entrance toggle = Find($"Canvas/{layout}/Entrance/#{Exits[0]}").GetComponent<Entrance>();
+        Assert.True(toggle.IsActive());
+        Run("call RoomBuilder RoomBuilderController.CreateRoom\nframes 1");
+        Assert.Null(NewRoom);
+        Run($"mouse 1060 640\ncall Canvas/{icons[^1]} EffectUI.OnDrag\nframes 1\ncall Canvas/{icons[^1]} EffectUI.OnRelease");
+        Run($"call Canvas/{layout}/Entrance/#{Exits[0]} Entrance.OnClick\ncall RoomBuilder RoomBuilderController.CreateRoom\nframes 1");
+        Assert.False(toggle.IsActive());
+        Assert.Null(NewRoom);
+        Run($"call Canvas/{layout}/Entrance/#{Exits[0]} Entrance.OnClick\ncall RoomBuilder RoomBuilderController.CreateRoom\nframes 1");
+        Room room = NewRoom.GetComponent<Room>();
+        Assert.Equal(Exits.Take(exits).OrderBy(k => k), Enumerable.Range(0, 12).Where(k => room.Entrance[k] != null));
+        Assert.Equal(icons.Length, room.transform.Find("Effects").childCount);
+        Assert.False(Find("RoomBuilder/background").activeSelf);
+    }
+
+    [Fact]
+    public void ARightClickCancelsTheBuilder()
+    {
+        StartGame(HostIsDungeonMaster);
+        Run("frames 2");
+        var (layout, _, _) = OpenFirstCard();
+        Run("click 1\nframes 91");
+        Assert.False(Find("RoomBuilder/background").activeSelf);
+        Assert.Equal(Deck.GetChild(0), Find($"Canvas/Deck Controller/#0/Layouts/{layout}").transform.parent.parent);
+        Assert.Equal(1, Find($"Canvas/Deck Controller/#0/Layouts/{layout}").transform.localScale.x, 3);
+    }
+}
