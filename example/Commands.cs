@@ -59,7 +59,7 @@ public static class Commands
         string[] parts = path.Split('/');
         Transform t = GameObject.Find(parts[0])?.transform;
         foreach (string part in parts.Skip(1))
-            t = t == null ? null : part.StartsWith("#") ? t.GetChild(int.Parse(part.Substring(1))) : t.Find(part);
+            t = t == null ? null : !part.StartsWith("#") ? t.Find(part) : int.Parse(part.Substring(1)) < t.childCount ? t.GetChild(int.Parse(part.Substring(1))) : null;
         return t?.gameObject;
     }
 

@@ -183,7 +183,7 @@ namespace UnityEngine
             r.endOfFrame = r.body.Current is WaitForEndOfFrame;
         }
 
-        /// <summary>Destroys an object and its children, or removes a component.</summary>
+        /// <summary>Destroys an object and its children, or removes a component; a destroyed object still names its parent.</summary>
         internal static void Remove(Object o)
         {
             if (o.destroyed) return;
@@ -196,7 +196,7 @@ namespace UnityEngine
             GameObject g = (GameObject)o;
             foreach (Transform child in g.transform) Remove(child.gameObject);
             foreach (Component part in g.components) part.destroyed = true;
-            g.transform.SetParent(null);
+            g.transform.parent?.children.Remove(g.transform);
             objects.Remove(g);
         }
 

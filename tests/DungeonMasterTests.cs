@@ -31,7 +31,7 @@ public class DungeonMasterTests : Play
         Run($"call RoomBuilder RoomBuilderController.CreateRoom\nmouse {960 + 108 * x} {540 + 108 * y}\nframes 2");
     }
 
-    static GameObject NewRoom => GameObject.Find("0 Room(Clone)") ?? GameObject.Find("1 Room(Clone)");
+    static GameObject NewRoom => GameObject.FindGameObjectsWithTag("room").LastOrDefault(room => room.name != "Start Room");
 
     [Fact]
     public void TheDungeonMasterGetsAFannedHandThatGrowsOnHoverAndHidesAfterLeaving()
@@ -105,5 +105,117 @@ public class DungeonMasterTests : Play
         Assert.False(Find("RoomBuilder/background").activeSelf);
         Assert.Equal(Deck.GetChild(0), Find($"Canvas/Deck Controller/#0/Layouts/{layout}").transform.parent.parent);
         Assert.Equal(1, Find($"Canvas/Deck Controller/#0/Layouts/{layout}").transform.localScale.x, 3);
+    }
+
+    static bool Red(GameObject room) => room.GetComponent<SpriteRenderer>().color != Color.white;
+
+    [Fact]
+    public void ARoomFollowsTheMouseTurnsShowsWhereItFitsAndIsPlacedThere()
+    {
+        StartGame(HostIsDungeonMaster);
+        Run("frames 2");
+        CreateRoomAt(1.3f, 0.2f);
+        GameObject room = NewRoom;
+        Assert.Equal(new Vector3(1.5f, 0, 0), room.transform.position);
+        Assert.False(Red(room));
+        Run("key R\nframes 2");
+        Assert.Equal(270, room.transform.eulerAngles.z, 3);
+        Assert.True(Red(room));
+        Run("key R\nkey R\nkey R\nframes 2");
+        Assert.False(Red(room));
+        Run("mouse 1014 540\nframes 2");
+        Assert.True(Red(room));
+        Run("mouse 1500 900\nframes 2");
+        Assert.True(Red(room));
+        Run("click 0");
+        Assert.Equal(5, Deck.childCount);
+        Run("mouse 1122 540\nframes 2\nclick 0\nframes 1");
+        Assert.Equal("Tiles: 2", Text(Find("Canvas").transform, "move count"));
+        Assert.Equal(4, Deck.childCount);
+        Assert.Equal(new[] { -195.0, -65, 65, 195 }, Deck.Cast<Transform>().Select(c => System.Math.Round(c.localPosition.x)));
+        Assert.All(room.transform.Find("Effects").Cast<Transform>(), e => Assert.True(e.GetComponent<Effects>().RoomIsPlacedBool()));
+        Run("mouse 0 0\nframes 2");
+        Assert.Equal(new Vector3(1.5f, 0, 0), room.transform.position);
+    }
+
+    [Fact]
+    public void AQuickRightClickDeletesAnUnplacedRoom()
+    {
+        StartGame(HostIsDungeonMaster);
+        Run("frames 2");
+        CreateRoomAt(1.5f, 0);
+        GameObject room = NewRoom;
+        Run("click 1 20\nframes 20");
+        Assert.NotNull(room);
+        Run("click 1\nframes 12");
+        Assert.True(room == null);
+        Assert.Equal(5, Deck.childCount);
+    }
+
+    [Fact]
+    public void APlacedRoomReachesTheHeroTurnedWithItsExitsAndArmedEffectsMaskedUntilEntered()
+    {
+        StartGame(HostIsHero);
+        Run("frames 2\ncall MasterGameManager MasterGameManager.BuildRoomServerRpc 1 " + string.Join(",", Enumerable.Range(0, 12).Select(k => k == 4 || k == 10 ? "true" : "false"))
+            + " -1,-1,-1,-1,2,-1,-1,-1,3 0,1.5 1 1\nframes 2");
+        Room room = GameObject.Find("1 Room(Clone)").GetComponent<Room>();
+        Assert.Equal(new Vector3(0, 1.5f, 0), room.transform.position);
+        Assert.Equal(270, room.transform.eulerAngles.z, 3);
+        Assert.Equal(new[] { 4, 10 }, Enumerable.Range(0, 12).Where(k => room.Entrance[k] != null && room.Entrance[k].activeSelf));
+        Assert.Equal(new[] { 4, 10 }, Enumerable.Range(0, 12).Where(k => room.Walls[k] == null));
+        Assert.Equal(new[] { "2(Clone)", "3(Clone)" }, room.transform.Find("Effects").Cast<Transform>().Select(e => e.name));
+        Assert.All(room.transform.Find("Effects").Cast<Transform>(), e => Assert.True(e.GetComponent<Effects>().RoomIsPlacedBool()));
+        Assert.Equal(SpriteMaskInteraction.VisibleInsideMask, room.GetComponent<SpriteRenderer>().maskInteraction);
+        Run("call MasterGameManager MasterGameManager.EndTurnServerRpc\nkey W\nframes 30");
+        Assert.Equal(SpriteMaskInteraction.VisibleInsideMask, room.GetComponent<SpriteRenderer>().maskInteraction);
+        Run("key W\nframes 2");
+        Assert.Equal(SpriteMaskInteraction.None, room.GetComponent<SpriteRenderer>().maskInteraction);
+    }
+
+    [Fact]
+    public void ScrollingZoomsWithinItsLimitsAndEdgesPanTheCamera()
+    {
+        StartGame(HostIsDungeonMaster);
+        Camera camera = Find("Main Camera").GetComponent<Camera>();
+        Run("scroll 1");
+        Assert.Equal(4, camera.orthographicSize, 3);
+        Run("scroll 10");
+        Assert.Equal(0.5f, camera.orthographicSize, 3);
+        Run("scroll -10");
+        Assert.Equal(6.5f, camera.orthographicSize, 3);
+        Run("call Main Camera DungeonMasterControls.PointerEnterEventXaxis 0.1\ncall Main Camera DungeonMasterControls.PointerEnterEventYaxis -0.2\nframes 10");
+        Run("call Main Camera DungeonMasterControls.PointerExitEventXaxis\ncall Main Camera DungeonMasterControls.PointerExitEventYaxis\nframes 10");
+        Assert.Equal(new Vector3(1, -2, -10), camera.transform.position);
+    }
+
+    [Fact]
+    public void EndingTheTurnWaitsForTheHeroThenDecaysDrawsAndRestoresTiles()
+    {
+        StartGame(HostIsDungeonMaster);
+        Run("frames 2");
+        CreateRoomAt(1.5f, 0);
+        Run("click 0\nframes 1");
+        CreateRoomAt(-1.5f, 0);
+        GameObject unplaced = NewRoom;
+        TextMeshProUGUI waiting = Find("Canvas/Waiting").GetComponent<TextMeshProUGUI>();
+        Run("call MasterGameManager MasterGameManager.EndTurn\nframes 1");
+        Assert.False(Manager.GetIsPlayerTurn());
+        Assert.True(waiting.gameObject.activeSelf);
+        Assert.True(unplaced == null);
+        Run("call MasterGameManager MasterGameManager.EndTurn\nframes 1");
+        Assert.False(Manager.GetIsPlayerTurn());
+        string text = waiting.text;
+        Run("frames 60");
+        Assert.NotEqual(text, waiting.text);
+        Assert.StartsWith("Waiting For Your Turn", waiting.text);
+        Run("call MasterGameManager MasterGameManager.EndTurnServerRpc\nframes 1");
+        Assert.True(Manager.GetIsPlayerTurn());
+        Assert.False(waiting.gameObject.activeSelf);
+        Assert.Equal("Tiles: 3", Text(Find("Canvas").transform, "move count"));
+        Assert.Equal(6, Deck.childCount);
+        Assert.Equal(new[] { "2", "2", "2", "2", "3", "3" }, Deck.Cast<Transform>().Select(c => Text(c, "Decay")));
+        for (int round = 0; round < 2; round++)
+            Run("call MasterGameManager MasterGameManager.EndTurn\ncall MasterGameManager MasterGameManager.EndTurnServerRpc\nframes 1");
+        Assert.Equal(new[] { "1", "1", "2", "2", "3", "3" }, Deck.Cast<Transform>().Select(c => Text(c, "Decay")));
     }
 }
