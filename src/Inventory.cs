@@ -90,9 +90,8 @@ public class Inventory : MonoBehaviour
 
     public void AddItem(int itemIndex)
     {
-        // Picking up sets the quantity to exactly 1 rather than adding to it, so duplicates do not
-        // stack.
-        inventory[itemIndex].GetComponent<ItemUI>().itemQuantity = 1;
+        // Picking up adds one to the quantity, so duplicates stack.
+        inventory[itemIndex].GetComponent<ItemUI>().itemQuantity++;
         inventory[itemIndex].GetComponent<ItemUI>().UpdateItemQuantity();
         RepositionItems();
     }
@@ -125,9 +124,7 @@ public class Inventory : MonoBehaviour
         this.itemPlaysound = itemPlaysound;
         foreach (GameObject operationsButton in operationsButtons)   //make all the button panels visible (which act for the selected item)
         {
-            // This toggles rather than opens, so selecting an item twice hides the buttons again,
-            // and it also flips each button separately.
-            operationsButton.SetActive(!operationsButton.activeSelf);
+            operationsButton.SetActive(true);
         }
     }
 }

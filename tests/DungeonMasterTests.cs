@@ -139,6 +139,18 @@ public class DungeonMasterTests : Play
     }
 
     [Fact]
+    public void AnEffectOfAnUnplacedRoomDoesNothingToTheHero()
+    {
+        StartGame(HostIsDungeonMaster);
+        Run("frames 2");
+        CreateRoomAt(0, 0);
+        Run("frames 2");
+        P2 hero = Find("Player 2").GetComponent<P2>();
+        Assert.Equal((0, 0, 100), (hero.bleedStacks, hero.poisonStacks, hero.energy));
+        Assert.Equal(2, NewRoom.transform.Find("Effects").childCount);
+    }
+
+    [Fact]
     public void AQuickRightClickDeletesAnUnplacedRoom()
     {
         StartGame(HostIsDungeonMaster);

@@ -8,7 +8,9 @@ using Xunit;
 /// <summary>Each test starts the game afresh at Intro and plays it through the start's command reader.</summary>
 public abstract class Play
 {
-    protected Play()
+    protected Play() => Begin();
+
+    protected static void Begin()
     {
         Engine.Reset();
         Scenes.Begin();
