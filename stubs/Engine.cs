@@ -15,8 +15,8 @@ namespace UnityEngine
 
         /// <summary>The scene builders by name; the start fills it, as scene files would.</summary>
         public static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-        public static int frame { get; private set; }
-        public static float time => frame / 60f;
+        internal static int frame;
+        internal static float time => frame / 60f;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Object> pendingDestroy = new List<Object>();

@@ -181,7 +181,7 @@ namespace UnityEngine
             set => angle = value.z;
         }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get
             {

@@ -53,9 +53,9 @@ namespace UnityEngine
         public void AddForce(Vector2 force) => velocity += force * 0.02f;
     }
 
-    public class Collider2D : Behaviour
+    public abstract class Collider2D : Behaviour
     {
-        internal virtual (Vector2 min, Vector2 max) Box() => (transform.position, transform.position);
+        internal abstract (Vector2 min, Vector2 max) Box();
     }
 
     public class BoxCollider2D : Collider2D
