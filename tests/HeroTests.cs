@@ -54,7 +54,9 @@ public class HeroTests : Play
         Run("frames 1\ncall Game Over RestartGame.Restart\nframes 1");
         Assert.Equal("Lobby", Scene);
         Assert.Null(Find("MasterGameManager"));
-        Run("frames 3\ncall Player 2 P2.ReduceEnergyServerRpc 100\nframes 2");
+        Run("frames 3");
+        Assert.Equal("Game", Scene);
+        Run("call Player 2 P2.ReduceEnergyServerRpc 100\nframes 2");
         Assert.True(Find("Game Over/Hero Lose").activeSelf);
         Assert.False(Find("Game Over/Hero Win").activeSelf);
     }
