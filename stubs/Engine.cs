@@ -54,7 +54,7 @@ namespace UnityEngine
         internal static IEnumerable<GameObject> Live() => objects.Where(g => !g.destroyed && g.activeInHierarchy);
 
         internal static IEnumerable<Collider2D> Colliders() =>
-            Live().SelectMany(g => g.components).OfType<Collider2D>().Where(c => !c.destroyed).ToList();
+            Live().SelectMany(g => g.components).OfType<Collider2D>().Where(c => !c.destroyed);
 
         /// <summary>Marks a hierarchy made for a scene as an asset: never updated, found or destroyed by a load.</summary>
         public static void MakePrefab(GameObject prefab)
