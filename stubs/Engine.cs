@@ -53,8 +53,8 @@ namespace UnityEngine
         /// <summary>Live, active objects, as Find sees them.</summary>
         internal static IEnumerable<GameObject> Live() => objects.Where(g => !g.destroyed && g.activeInHierarchy);
 
-        internal static IEnumerable<Collider2D> Colliders() =>
-            Live().SelectMany(g => g.components).OfType<Collider2D>().Where(c => !c.destroyed);
+        /// <summary>The components of a type on live, active objects; a removed component has left its object's list.</summary>
+        internal static IEnumerable<T> Parts<T>() => Live().SelectMany(g => g.components).OfType<T>();
 
         /// <summary>Marks a hierarchy made for a scene as an asset: never updated, found or destroyed by a load.</summary>
         public static void MakePrefab(GameObject prefab)
@@ -89,7 +89,7 @@ namespace UnityEngine
                     c.started = true;
                     Send(c, "Start");
                 }
-            foreach (Rigidbody2D body in Live().SelectMany(g => g.components).OfType<Rigidbody2D>().ToList())
+            foreach (Rigidbody2D body in Parts<Rigidbody2D>().ToList())
                 body.transform.position += (Vector3)(body.velocity / 60f);
             Physics2D.Step(touching);
             foreach (Component c in Behaviours()) if (c.started) Send(c, "Update");
@@ -109,7 +109,7 @@ namespace UnityEngine
         }
 
         static IEnumerable<Component> Behaviours() =>
-            Live().ToList().SelectMany(g => g.components.ToList()).Where(c => !c.destroyed && !c.gameObject.destroyed && c.gameObject.activeInHierarchy);
+            Live().ToList().SelectMany(g => g.components.ToList()).Where(c => !c.destroyed && c.gameObject.activeInHierarchy);
 
         internal static void AwakeTree(GameObject g)
         {
@@ -166,7 +166,7 @@ namespace UnityEngine
         /// <summary>Runs a coroutine to its next yield; it stops with its object.</summary>
         static void Step(Routine r)
         {
-            if (r.done || r.owner.destroyed || r.owner.gameObject.destroyed)
+            if (r.done || r.owner.destroyed)
             {
                 r.done = true;
                 return;

@@ -100,7 +100,7 @@ namespace UnityEngine
             Vector2 d = direction.normalized;
             RaycastHit2D hit = new RaycastHit2D();
             float nearest = float.MaxValue;
-            foreach (Collider2D c in Engine.Colliders().Where(c => (layerMask & 1 << c.gameObject.layer) != 0))
+            foreach (Collider2D c in Engine.Parts<Collider2D>().Where(c => (layerMask & 1 << c.gameObject.layer) != 0))
             {
                 var (min, max) = c.Box();
                 float enter = 0, exit = distance;
@@ -125,7 +125,7 @@ namespace UnityEngine
         /// <summary>Sends OnTriggerEnter2D on the first frame of an overlap and OnTriggerExit2D when it ends; touching edges do not overlap.</summary>
         internal static void Step(Dictionary<(int, int), (Collider2D, Collider2D)> touching)
         {
-            List<Collider2D> colliders = Engine.Colliders().ToList();
+            List<Collider2D> colliders = Engine.Parts<Collider2D>().ToList();
             var boxes = colliders.Select(c => c.Box()).ToList();
             var now = new Dictionary<(int, int), (Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)

@@ -11,8 +11,7 @@ public class NetworkTests : Play
     [Fact]
     public void HostListensOnAllAddressesAndOpensTheLobby()
     {
-        ToMainMenu();
-        Run("call Scene Manager SceneManage.MultiPlayer\nframes 1\ncall Scene Manager SceneManage.Host\nframes 1");
+        Host();
         Assert.Equal("0.0.0.0", Transport.Address);
         Assert.Equal(55332, Transport.Port);
         Assert.True(NetworkManager.Singleton.IsServer);
@@ -36,8 +35,8 @@ public class NetworkTests : Play
     [Fact]
     public void LobbyTurnsBothSpritesAndStartsTheGameOnceTwoClientsAreIn()
     {
-        ToMainMenu();
-        Run("call Scene Manager SceneManage.MultiPlayer\nframes 1\ncall Scene Manager SceneManage.Host\nframes 11");
+        Host();
+        Run("frames 10");
         Assert.Equal("Lobby", Scene);
         Assert.Equal(-1, Find("lobby 1").GetComponent<Rigidbody2D>().rotation, 3);
         Assert.Equal(2, Find("lobby 2").GetComponent<Rigidbody2D>().rotation, 3);

@@ -23,11 +23,18 @@ public abstract class Play
 
     protected static void ToMainMenu() => Run("key Space\nkey Space\nkey Space\nframes 1");
 
-    /// <summary>Hosts from the menu; a second player joins and the game starts.</summary>
-    protected static void StartGame(int seed)
+    /// <summary>Hosts from the menu, which opens the lobby.</summary>
+    protected static void Host()
     {
         ToMainMenu();
-        Run($"call Scene Manager SceneManage.MultiPlayer\nframes 1\ncall Scene Manager SceneManage.Host\nframes 1\nseed {seed}\nconnect\nframes 2");
+        Run("call Scene Manager SceneManage.MultiPlayer\nframes 1\ncall Scene Manager SceneManage.Host\nframes 1");
+    }
+
+    /// <summary>Hosts; a second player joins and the game starts.</summary>
+    protected static void StartGame(int seed)
+    {
+        Host();
+        Run($"seed {seed}\nconnect\nframes 2");
     }
 
     protected static GameObject Find(string path) => Commands.Find(path);
