@@ -300,7 +300,7 @@ public static class Scenes
 
     static GameObject Layout(int number, GameObject room, Transform parent)
     {
-        GameObject layout = Make("Layout " + number, parent);
+        GameObject layout = Make("Layout " + number, parent, 0, -20);
         layout.AddComponent<RoomUI>().roomPrefab = room;
         layout.AddComponent<Image>();
         Transform entrances = Make("Entrance", layout.transform).transform, grid = Make("Grid", layout.transform).transform;

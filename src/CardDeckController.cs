@@ -185,7 +185,7 @@ public class CardDeckController : NetworkBehaviour
             float nextPosition = tempPosition + spacing * i;
             // Heights trace half a sine wave, so the middle card rises up to 50 and the end cards
             // sit at 0.
-            float nextHeight = numberOfCards == 1 ? 0 : Mathf.Sin(Mathf.PI / 180 * (180 / (numberOfCards - 1)) * i) * heighDisplacement;
+            float nextHeight = numberOfCards == 1 ? 0 : Mathf.Sin(Mathf.PI / 180 * (180f / (numberOfCards - 1)) * i) * heighDisplacement;
             float nextRotation = maxDeckRotation / 2 + -tempRotation * i;
             cardsReference[i].GetComponent<Card>().SetPosition(new Vector3(nextPosition, nextHeight, 0));
             cardsReference[i].transform.rotation = Quaternion.Euler(new Vector3(0, 0, nextRotation));

@@ -42,7 +42,8 @@ public class EffectUI : MonoBehaviour
         transform.parent = transform.parent.parent.parent.parent;
         originalPosition = transform.localPosition;
         transform.parent = originalParent;
-        // Offset the icon travels when selected, from its scaled card position toward (800, 50).
+        // Where the icon ends when selected: (800, 50), less its card position at five times the
+        // spacing.
         toTargetVector = targetPosition - originalLocalPosition * effectSpacing;
 
         gameObject.GetComponent<UnityEngine.UI.Image>().raycastTarget = false;
@@ -59,13 +60,12 @@ public class EffectUI : MonoBehaviour
         startLatch = false;
         gameObject.GetComponent<UnityEngine.UI.Image>().raycastTarget = true;
         //Manages Position, changes parent and resets it
-        Vector3 originalTransform = new Vector3();
-        // Reparenting and capturing the start scale happen only on the first step, while
-        // currentDeg is exactly 0.
+        // Reparenting and capturing the start position and scale happen only on the first step,
+        // while currentDeg is exactly 0.
         if(currentDeg == 0){
             originalLocalScale = transform.localScale.x;
             transform.parent = transform.parent.parent.parent.parent;
-            originalTransform = transform.localPosition;
+            originalPosition = transform.localPosition;
             transform.rotation = Quaternion.identity;
             originalWorldScale = transform.localScale.x;
         }
@@ -76,7 +76,7 @@ public class EffectUI : MonoBehaviour
             
             float temp = Mathf.Sin(Mathf.PI / 180 * currentDeg);
 
-            transform.localPosition = originalTransform + temp * toTargetVector;
+            transform.localPosition = originalPosition + temp * (toTargetVector - originalPosition);
 
             float newScale = (originalWorldScale + temp * (maxScale - originalWorldScale));
             transform.localScale = new Vector3(newScale, newScale, newScale);

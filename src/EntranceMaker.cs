@@ -40,7 +40,7 @@ public class EntranceMaker : MonoBehaviour
     }
 
     private void OnTriggerExit2D(Collider2D other) {
-        if(!isWall && !SameParent(other)){
+        if(!isWall && !(SameParent(other) && other.tag == "walls")){
             if(other.gameObject.tag == "entrance"){
                 isValid--;
             }

@@ -263,7 +263,7 @@ public class P2 : NetworkBehaviour
                 return;
             }
 
-            energy -= bleedStacks * bleedAmount;
+            ReduceEnergyServerRpc((short)(bleedStacks * bleedAmount));
         }
         else
         {

@@ -12,6 +12,7 @@ public class RoomUI : MonoBehaviour {
     private float speed = 1;
 
     private Vector3 originalLocalPosition;
+    private Vector3 originalPosition;
     private Vector3 targetPosition = new Vector3(0, 100, 0);
     private Vector3 targetLocalPosition;
 
@@ -39,7 +40,7 @@ public class RoomUI : MonoBehaviour {
         transform.parent = transform.parent.parent.parent.parent;
         transform.parent = originalParent;
 
-        // Offset from the resting spot to the shown spot at (0, 100).
+        // The shown spot: (0, 100), less the resting offset.
         toTargetVector = targetPosition - originalLocalPosition;
 
         gameObject.GetComponent<UnityEngine.UI.Image>().raycastTarget = false;
@@ -49,15 +50,13 @@ public class RoomUI : MonoBehaviour {
         resetToggle = false;
         gameObject.GetComponent<UnityEngine.UI.Image>().raycastTarget = true;
 
-        Vector3 LocalPosition = new Vector3();
-
         // At the start of the motion the card is moved to a higher parent with rotation cleared,
         // so it animates free of the hand layout.
         if (currentDeg == 0) {
             originalLocalScale = transform.localScale.x;
 
             transform.parent = transform.parent.parent.parent.parent;
-            LocalPosition = transform.localPosition;
+            originalPosition = transform.localPosition;
             transform.rotation = Quaternion.identity;
             originalWorldScale = transform.localScale.x;
         }
@@ -67,7 +66,7 @@ public class RoomUI : MonoBehaviour {
         if (currentDeg < 90) {
             currentDeg += speed;
             float evaluate = Mathf.Sin(Mathf.Deg2Rad * currentDeg);
-            transform.localPosition = LocalPosition + evaluate * toTargetVector;
+            transform.localPosition = originalPosition + evaluate * (toTargetVector - originalPosition);
             float temp = originalWorldScale + evaluate * (maxScale - originalWorldScale);
             transform.localScale = new Vector3(temp, temp, temp);
         }
@@ -86,7 +85,7 @@ public class RoomUI : MonoBehaviour {
         if (currentDeg == 90) {
             transform.parent = originalParent;
 
-            targetLocalPosition = transform.localPosition;
+            targetLocalPosition = transform.localPosition - originalLocalPosition;
             targetScale = transform.localScale.x;
         }
 

@@ -75,7 +75,7 @@ public class DungeonMasterTests : Play
         var (layout, icons, exits) = OpenFirstCard(latchAll: false);
         Assert.True(Find("RoomBuilder/background").activeSelf);
         Transform shown = Find("Canvas/" + layout).transform;
-        Assert.Equal(new Vector3(960, 640, 0), shown.position);
+        Assert.Equal(new Vector3(960, 660, 0), shown.position);
         Assert.Equal(4, shown.localScale.x, 3);
         Assert.Equal(1760, Find("Canvas/" + icons[^1]).transform.position.x, 1);
         Assert.Equal(960, Find("Canvas/" + icons[0]).transform.position.x, 1);
@@ -96,15 +96,24 @@ public class DungeonMasterTests : Play
     }
 
     [Fact]
-    public void ARightClickCancelsTheBuilder()
+    public void ARightClickTakesTheLayoutBackAndAClickMovesItAndItsEffectsOutFromTheCard()
     {
         StartGame(HostIsDungeonMaster);
         Run("frames 2");
-        var (layout, _, _) = OpenFirstCard();
-        Run("click 1\nframes 91");
+        Transform shown = Find("Canvas/" + OpenFirstCard().layout).transform;
+        Run("click 1\nframes 1");
+        Assert.Equal(660, shown.position.y, 10.0);
+        Run("frames 90");
         Assert.False(Find("RoomBuilder/background").activeSelf);
-        Assert.Equal(Deck.GetChild(0), Find($"Canvas/Deck Controller/#0/Layouts/{layout}").transform.parent.parent);
-        Assert.Equal(1, Find($"Canvas/Deck Controller/#0/Layouts/{layout}").transform.localScale.x, 3);
+        Assert.Equal(Deck.GetChild(0), shown.parent.parent);
+        Assert.Equal(1, shown.localScale.x, 3);
+        Transform icon = Deck.GetChild(0).Find("Effects").GetChild(0);
+        Vector3 layoutAt = shown.position, iconAt = icon.position;
+        Run("call Canvas/Deck Controller/#0 Card.PointerClick\nframes 2");
+        Assert.Equal(layoutAt.x, shown.position.x, 30.0);
+        Assert.Equal(layoutAt.y, shown.position.y, 30.0);
+        Assert.Equal(iconAt.x, icon.position.x, 50.0);
+        Assert.Equal(iconAt.y, icon.position.y, 50.0);
     }
 
     static bool Red(GameObject room) => room.GetComponent<SpriteRenderer>().color != Color.white;

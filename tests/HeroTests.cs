@@ -72,7 +72,9 @@ public class HeroTests : Play
         Assert.Equal(2, effects.childCount);
         Assert.Equal(new[] { 0f, 70 }, status.Cast<Transform>().Where(i => i.gameObject.activeSelf).Select(i => i.localPosition.x));
         Assert.Equal("1", status.GetChild(1).Find("effect stacks").GetComponent<TMPro.TextMeshProUGUI>().text);
-        Run(NextTurn + "\nframes 30\nkey A\nframes 2");
+        Run(NextTurn);
+        Assert.Equal("80    90", Find("Canvas/Champion UI/energy").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Run("frames 30\nkey A\nframes 2");
         Assert.Equal(65, Hero.energy);
         Assert.NotNull(GameObject.Find("Item Card(Clone)"));
         Run("frames 30\nkey D\nframes 30\nkey W\nframes 2");
@@ -80,6 +82,8 @@ public class HeroTests : Play
         Assert.Equal(0, effects.childCount);
         Assert.Equal(140, status.GetChild(2).localPosition.x);
         Assert.Equal("Move: 0", Find("Canvas/move count").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Run("call Player 2 P2.ReduceEnergyServerRpc 50\n" + NextTurn + "\nframes 2");
+        Assert.True(Find("Game Over/Hero Lose").activeSelf);
     }
 
     [Fact]
