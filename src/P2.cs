@@ -102,9 +102,7 @@ public class P2 : NetworkBehaviour
     {
         currentMoveAmount = moveCount;
         ShowMoveCount();
-        Vector2 facingDirection = new Vector2();
-        var upDirection = newPosition - (Vector2) transform.position;
-        facingDirection = upDirection.normalized;
+        Vector2 facingDirection = (newPosition - (Vector2) transform.position).normalized;
         transform.position = newPosition;
         if (facingDirection == Vector2.down)
         {
@@ -294,7 +292,7 @@ public class P2 : NetworkBehaviour
     [ServerRpc(RequireOwnership = false)]
     public void BleedServerRpc(short amount)
     {
-        bleedStacks = bleedStacks += amount;
+        bleedStacks += amount;
         BleedClientRpc((short)bleedStacks);
     }
 
@@ -307,7 +305,7 @@ public class P2 : NetworkBehaviour
     [ServerRpc(RequireOwnership = false)]
     public void PoisionServerRpc(short amount)
     {
-        poisonStacks = poisonStacks += amount;
+        poisonStacks += amount;
         PoisionClientRpc((short)poisonStacks);
     }
 
