@@ -51,7 +51,7 @@ public class Room : NetworkBehaviour {
         entranceCount = Entrance.Length;
 
         // Players other than the DM see rooms only inside a mask until they walk in.
-        if (masterManager.IsDM() is false) {
+        if (!masterManager.IsDM()) {
             Debug.Log("hide deck");
             
             GetComponent<SpriteRenderer>().maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
@@ -99,7 +99,7 @@ public class Room : NetworkBehaviour {
     public void SetEffects(GameObject effect, int index) {
         GameObject effectTemp = Instantiate(effect.GetComponent<EffectUI>().effectPrefab, transform.Find("Effects").transform, false);
 
-        if (GameObject.Find("MasterGameManager").GetComponent<MasterGameManager>().IsDM() is false) {
+        if (!GameObject.Find("MasterGameManager").GetComponent<MasterGameManager>().IsDM()) {
             effectTemp.GetComponent<SpriteRenderer>().maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
         }
 
@@ -117,8 +117,7 @@ public class Room : NetworkBehaviour {
 
         // Index maps to a 3x3 grid with 0.5 spacing: index 5 gives column 2, row 1, so local
         // position (0.5, 0).
-        float halfStep = 0.25f * 2;
-        effectTemp.transform.localPosition = new Vector3(-halfStep + (index % 3) * 0.5f, halfStep + Mathf.FloorToInt(index/3) * -0.5f, 0);
+        effectTemp.transform.localPosition = new Vector3(-0.5f + (index % 3) * 0.5f, 0.5f + Mathf.FloorToInt(index/3) * -0.5f, 0);
     }
 
     public void SetCardReference(GameObject cardReference) {

@@ -25,7 +25,7 @@ public class RoomUI : MonoBehaviour {
     private float currentDeg;
     private Vector3 toTargetVector;
 
-    private bool movetToShowToggle;
+    private bool moveToShowToggle;
     private bool resetToggle;
 
     private int cardType;
@@ -73,12 +73,12 @@ public class RoomUI : MonoBehaviour {
 
         // Exact equality works because speed is a whole step that lands on 90.
         if (currentDeg == 90) {
-            movetToShowToggle = false;
+            moveToShowToggle = false;
         }
     }
 
     private void ResetPosition() {
-        movetToShowToggle = false;
+        moveToShowToggle = false;
         gameObject.GetComponent<UnityEngine.UI.Image>().raycastTarget = false;
 
         // The shown position and scale are captured once so the way back retraces from them.
@@ -91,7 +91,7 @@ public class RoomUI : MonoBehaviour {
 
         // Runs the sine from 90 down to 0, ending on the resting position and scale.
         if (currentDeg > 0) {
-            currentDeg += -speed;
+            currentDeg -= speed;
 
             float evaluate = Mathf.Sin(Mathf.Deg2Rad * currentDeg);
 
@@ -108,7 +108,7 @@ public class RoomUI : MonoBehaviour {
     }
 
     public void Select() {
-        movetToShowToggle = true;
+        moveToShowToggle = true;
     }
 
     public void Reset() {
@@ -123,14 +123,14 @@ public class RoomUI : MonoBehaviour {
     public void CreateRoom() {
         // A room is built only when every effect is used and the active entrances match the card's
         // entrance count exactly.
-        if (cardReference.transform.Find("Effects").GetComponent<CardEffects>().AllEffectUsed() is false) {
+        if (!cardReference.transform.Find("Effects").GetComponent<CardEffects>().AllEffectUsed()) {
             return;
         }
 
         int entranceNeeded = cardReference.GetComponent<Card>().GetEntranceCount();
         foreach (Transform item in transform.Find("Entrance").transform)
         {
-            if (item.GetComponent<Entrance>().IsActive() is true)
+            if (item.GetComponent<Entrance>().IsActive())
             {
                 entranceNeeded--;
             }
@@ -156,7 +156,7 @@ public class RoomUI : MonoBehaviour {
         // Entrance toggles map to room entrances by child order, so both lists must share order.
         foreach (Transform item in transform.Find("Entrance").transform)
         {
-            if (item.GetComponent<Entrance>().IsActive() is true)
+            if (item.GetComponent<Entrance>().IsActive())
             {
                 temp.GetComponent<Room>().SetEntrance(index);
             } else
@@ -187,7 +187,7 @@ public class RoomUI : MonoBehaviour {
     }
 
     private void Update() {
-        if (movetToShowToggle) {
+        if (moveToShowToggle) {
             MoveToShow();
         } else if (resetToggle) {
             ResetPosition();
