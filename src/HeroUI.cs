@@ -62,7 +62,7 @@ public class HeroUI : NetworkBehaviour
         transform.Find("energy").gameObject.GetComponent<TextMeshProUGUI>().SetText(energy.ToString() + "    " + maxEnergy.ToString());
 
         //adjust the energy bar
-        transform.Find("bar").localScale = new Vector3((float)energy / (float)maxEnergy * originalScale, transform.Find("bar").localScale.y, 0);
+        transform.Find("bar").localScale = new Vector3((float)energy / maxEnergy * originalScale, transform.Find("bar").localScale.y, 0);
     }
 
     /// <summary>
