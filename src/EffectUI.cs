@@ -25,7 +25,7 @@ public class EffectUI : MonoBehaviour
     //Animation
     private float currentDeg;
     private Vector3 toTargetVector;
-    private bool moveTosideToggle;
+    private bool moveToSideToggle;
     private bool resetToggle;
     private bool startLatch;
     private Vector3 latchPosition;
@@ -82,7 +82,7 @@ public class EffectUI : MonoBehaviour
             transform.localScale = new Vector3(newScale, newScale, newScale);
         }
         if(currentDeg == 90){
-            moveTosideToggle = false;
+            moveToSideToggle = false;
             // The end point becomes the fallback drop spot if a drag ends off the grid.
             latchPosition = transform.position;
             startLatch = true;
@@ -90,7 +90,7 @@ public class EffectUI : MonoBehaviour
     }
 
     private void ResetPosition(){
-        moveTosideToggle = false;
+        moveToSideToggle = false;
         startLatch = false;
         gameObject.GetComponent<UnityEngine.UI.Image>().raycastTarget = false;
         if(currentDeg == 90){
@@ -116,7 +116,7 @@ public class EffectUI : MonoBehaviour
     }
 
     public void Select(){
-        moveTosideToggle = true;
+        moveToSideToggle = true;
     }
 
     public void Reset(){
@@ -152,7 +152,7 @@ public class EffectUI : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if(moveTosideToggle)
+        if(moveToSideToggle)
             MoveToSide();
         else if(resetToggle)
             ResetPosition();

@@ -222,9 +222,9 @@ public class P2 : NetworkBehaviour
     }
 
     [ClientRpc]
-    private void SetEnergyClientRpc(short EnergyAmount)
+    private void SetEnergyClientRpc(short energyAmount)
     {
-        energy = EnergyAmount;
+        energy = energyAmount;
         heroUI.SetEnergy(energy, maxEnergy);
         if (energy < 1)
         {
